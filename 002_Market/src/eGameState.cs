@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum eGameState{
+    play,
+    end,
+    pause,
+    begin
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum eScene{
+    mainmenu,
+    gameover,
+    ingame,
+    skaterselection,
+    tutorial
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public struct sAxis
+{
+    public float x;
+    public float y;
+}
