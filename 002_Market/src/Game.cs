@@ -128,7 +128,6 @@ public class Game : MonoBehaviour, IBXListener
          // Base multiplier plus upgrades. For example, level 2 with an increment of 1 gives 3
          // points per coin.
          _multiplier = 1  + _multiplierLevel * _multiplierLevelIncrement;
-         _imanMaxTime += _imanlevel * _imanLevelIncrement;
          _imanTimer = 0.0f;
 
          _coinsCount = 0;
@@ -323,6 +322,7 @@ public class Game : MonoBehaviour, IBXListener
    {
       _multiplierLevel = (int)Store.Instance.FindPowerUpUpgradeTicket("multiplicador").Quantity;
       _imanlevel       = (int)Store.Instance.FindPowerUpUpgradeTicket("iman").Quantity;
+      _imanMaxTime    += _imanlevel * _imanLevelIncrement;
    }
 
    public PrefabsList getPrefabs()

@@ -81,6 +81,7 @@ public class GuiOptions : MonoBehaviour, IBXListener {
                     }
                     if (selectedSlot == btn_menu)
                     {
+                        this.goMenu();
                         BxLib.BxAds.BxAds.GetInstance().OnLose();
                     }
                     if (selectedSlot == btn_inputButtons)

@@ -192,7 +192,7 @@ public class GuiSkaterSelection : MonoBehaviour {
         }
         else
         {
-            if (_skaterType > eSkaterType.skater1)
+            if (_skaterType > eSkaterType.skater0)
             {
                 _skaterType = _skaterType - 1;
             }
