@@ -144,7 +144,7 @@ public class AdsTests : World
       CrossPromotionManager manager = StartCrossPromotion(
          "http://one|" + Png("one.png", 64, 32), "http://broken|file://" + Data + "/missing.png", "http://two|" + Png("two.png", 8, 8));
       List<string> handed = new List<string>();
-      CrossPromotionManager.GetNextAdDelegate take = ad => handed.Add(ad.url);
+      CrossPromotionManager.GetNextAdDelegate take = ad => handed.Add(ad.url + " " + ad.sprite.texture.width + "x" + ad.sprite.texture.height);
 
       Assert.True(manager.IsInitialized);
       manager.GetNextAd(take);
@@ -152,13 +152,13 @@ public class AdsTests : World
       Host.Frame(Dt);
 
       Assert.Equal(2, manager.AdsDownloaded);
-      Assert.Equal(new[] { "http://one" }, handed);
+      Assert.Equal(new[] { "http://one 64x32" }, handed);
       manager.GetNextAd(take);
       manager.GetNextAd(take);
-      Assert.Equal(new[] { "http://one", "http://two" }, handed);
+      Assert.Equal(new[] { "http://one 64x32", "http://two 8x8" }, handed);
       manager.RestartAdSequence();
       manager.GetNextAd(take);
-      Assert.Equal(new[] { "http://one", "http://two", "http://one" }, handed);
+      Assert.Equal(new[] { "http://one 64x32", "http://two 8x8", "http://one 64x32" }, handed);
       NoErrors();
    }
 }

@@ -189,11 +189,8 @@ namespace UnityEngine
          }
       }
 
-      public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
       public Collider collider { get { return GetComponent<Collider>(); } }
       public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
-      public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-      public Renderer renderer { get { return GetComponent<Renderer>(); } }
       public Animation animation { get { return GetComponent<Animation>(); } }
    }
 
@@ -212,11 +209,10 @@ namespace UnityEngine
       public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
 
       public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-      public Collider collider { get { return GetComponent<Collider>(); } }
-      public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
+      public Collider collider { get { return m_gameObject.collider; } }
+      public Collider2D collider2D { get { return m_gameObject.collider2D; } }
       public AudioSource audio { get { return GetComponent<AudioSource>(); } }
       public Renderer renderer { get { return GetComponent<Renderer>(); } }
-      public Animation animation { get { return GetComponent<Animation>(); } }
    }
 
    public class Behaviour : Component
