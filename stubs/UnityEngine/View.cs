@@ -16,8 +16,7 @@ namespace UnityEngine
 
       public void SetInteger(string name, int value) { m_values[name] = value; }
       public void SetFloat(string name, float value) { m_values[name] = value; }
-      public void SetTrigger(string name) { }
-      public int GetInteger(string name) { float v; return m_values.TryGetValue(name, out v) ? (int)v : 0; }
+      public void SetTrigger(string name) { m_values[name] = 1f; }
       public float GetFloat(string name) { float v; return m_values.TryGetValue(name, out v) ? v : 0f; }
    }
 
@@ -63,12 +62,10 @@ namespace UnityEngine
 
    public class Material : Object
    {
-      private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
-
       public Color color { get; set; } = Color.white;
 
-      public void SetFloat(string name, float value) { m_floats[name] = value; }
-      public float GetFloat(string name) { float v; return m_floats.TryGetValue(name, out v) ? v : 0f; }
+      /// <summary>Shader values draw nothing here.</summary>
+      public void SetFloat(string name, float value) { }
    }
 
    public class Renderer : Component
