@@ -48,7 +48,6 @@ namespace UnityEngine
    {
       internal static readonly List<Touch> s_touches = new List<Touch>();
       internal static readonly List<KeyCode> s_keys = new List<KeyCode>();
-      internal static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
       internal static Vector3 s_acceleration;
       internal static Touch[] s_frameTouches = new Touch[0];
       internal static KeyCode[] s_frameKeys = new KeyCode[0];
@@ -57,11 +56,8 @@ namespace UnityEngine
       public static Vector3 acceleration { get { return s_acceleration; } }
       public static bool GetKeyDown(KeyCode key) { return s_frameKeys.Contains(key); }
 
-      public static float GetAxis(string axisName)
-      {
-         float v;
-         return s_axes.TryGetValue(axisName, out v) ? v : 0f;
-      }
+      /// <summary>No keyboard or joystick on this host: the axes rest at 0.</summary>
+      public static float GetAxis(string axisName) { return 0f; }
 
       /// <summary>What the host set becomes this frame's input.</summary>
       internal static void NextFrame()
