@@ -180,7 +180,11 @@ public class StoreTests : World
       Assert.Equal(5f, store.FindPowerUpUpgradeTicket("iman").Quantity);
 
       Ticket pack = store.FindTicket("coins1");
-      Paid("coins1", () => store.Buy(new TransactionIAPPack(pack, new[] { new TransactionGift(3f, store.FindTicket("removeads"), false) }, false)));
+      float packs = pack.Quantity;
+      Func<ITransaction> packOf = () => new TransactionIAPPack(pack, new[] { new TransactionGift(3f, store.FindTicket("removeads"), false) }, false);
+      store.Buy(packOf());
+      Paid("coins1", () => store.Buy(packOf()));
+      Assert.Equal(packs + 1f, pack.Quantity);
       Assert.Equal(4f, store.FindTicket("removeads").Quantity);
    }
 

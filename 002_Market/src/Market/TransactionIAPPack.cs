@@ -89,18 +89,27 @@ namespace Market {
 					Success (this);
 				}
 			}
+			IAPListener.Instance.PurchaseSucceded -= PurchaseSucceded;
+			IAPListener.Instance.PurchaseFailed -= PurchaseFailed;
+			IAPListener.Instance.BillingNotSupported -= BillingNotSupported;
 		}
 		
 		protected virtual void PurchaseFailed (int codError, string obj) {
 			if (Fail != null) {
 				Fail (this);
 			}
+			IAPListener.Instance.PurchaseSucceded -= PurchaseSucceded;
+			IAPListener.Instance.PurchaseFailed -= PurchaseFailed;
+			IAPListener.Instance.BillingNotSupported -= BillingNotSupported;
 		}
 		
 		protected virtual void BillingNotSupported (string obj) {
 			if (Fail != null) {
 				Fail (this);
 			}
+			IAPListener.Instance.PurchaseSucceded -= PurchaseSucceded;
+			IAPListener.Instance.PurchaseFailed -= PurchaseFailed;
+			IAPListener.Instance.BillingNotSupported -= BillingNotSupported;
 		}
 		#endregion
 	}
