@@ -85,7 +85,7 @@ public static class Program
          new Ticket("coins3", "coins3", "Coins 3", "", 0f),
          new Ticket("coins4", "coins4", "Coins 4", "", 0f),
       });
-      TicketSkater[] skaters = new TicketSkater[(int)eSkaterType.max];
+      TicketSkater[] skaters = new TicketSkater[(int)eSkaterType.skaterBlocked];
       for (int i = 0; i < skaters.Length; i++)
       {
          skaters[i] = new TicketSkater((eSkaterType)i);

@@ -66,7 +66,7 @@ public class StoreTests : World
       Assert.False(store.FindTicket("unlockall").IsBought());
 
       store.GiveCoins(5000f);
-      for (eSkaterType t = eSkaterType.skater1; t < eSkaterType.max; t++) store.buySkater(store.FindSkaterTicket(t));
+      for (eSkaterType t = eSkaterType.skater1; t < eSkaterType.skaterBlocked; t++) store.buySkater(store.FindSkaterTicket(t));
       Assert.True(store.FindTicket("unlockall").IsBought());
    }
 
