@@ -173,6 +173,8 @@ public class BubbleTests : World
       {
          Press(first.transform.position, TouchPhase.Began);
          Press(first.transform.position, TouchPhase.Ended);
+         Press(first.transform.position, TouchPhase.Began);   // tapped again while it pops
+         Press(first.transform.position, TouchPhase.Ended);
          Frames(45);
       }
       finally
@@ -191,6 +193,24 @@ public class BubbleTests : World
       Frames(60);
       Assert.False(second);
       Assert.False(manager.isInBubbleMode);
+      NoErrors();
+   }
+
+   [Fact]
+   public void AFirstBubbleGoneBeforeItDocksLetsTheNextAdCome()
+   {
+      Environment.SetEnvironmentVariable("BXADS_CROSS_PROMOTION", "http://one|" + Png("one.png") + ";http://two|" + Png("two.png"));
+      MakeBxAds();
+      MakeBubbles(GuiCamera());
+      Time.timeScale = 0f;
+      while (UnityEngine.Object.FindObjectOfType<BubbleController>() == null) Host.Frame(Dt);
+
+      BubbleController first = UnityEngine.Object.FindObjectOfType<BubbleController>();
+      Press(first.transform.position, TouchPhase.Began);
+      UnityEngine.Object.Destroy(first.gameObject);
+      Frames(60);
+
+      Assert.Equal("http://two", UnityEngine.Object.FindObjectOfType<BubbleController>().url);
       NoErrors();
    }
 }

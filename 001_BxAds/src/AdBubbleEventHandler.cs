@@ -28,7 +28,7 @@ public class AdBubbleEventHandler : MonoBehaviour {
     
     public void OnClick()
     {
-        if (!bubble.docked)
+        if (!bubble.docked && !bubble.popped)
         {
             StartCoroutine(WaitRealSeconds(1f, "OpenURL"));
             StartCoroutine(WaitRealSeconds(1f, "DestroySelf"));

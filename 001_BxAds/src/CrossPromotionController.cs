@@ -345,6 +345,7 @@ public class CrossPromotionController : MonoBehaviour
             }
             else
             {
+                popUp.gameObject.SetActive(true);
                 popUp.text = availableBubbles.ToString("n0");
             }
         }
@@ -451,7 +452,7 @@ public class CrossPromotionController : MonoBehaviour
             yield return null;
         }
 
-        if (_firstBubble)
+        if (_firstBubble && bubble)
         {
             _firstBubble = false;
             bubble.GetComponent<AdBubbleEventHandler>().OnClick();

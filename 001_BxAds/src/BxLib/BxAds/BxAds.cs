@@ -443,8 +443,8 @@ namespace BxLib.BxAds
                if (CrossPromotionManager.GetInstance() != null)
                {
                   CrossPromotionManager.GetInstance().SetAds(ads);
+                  _crossPromotionInitialized = true;
                }
-               _crossPromotionInitialized = true;
             }
          }
       }

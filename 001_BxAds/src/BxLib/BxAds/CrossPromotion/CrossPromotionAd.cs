@@ -58,7 +58,8 @@ namespace BxLib.BxAds.CrossPromotion
 				Debug.Log("BxAds image download finished");
 				try
 				{
-					_image = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one*0.5f, 56);
+					Texture2D texture = www.texture;
+					_image = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one*0.5f, 56);
 				    
 					Debug.Log("BxAds image creation");
 
