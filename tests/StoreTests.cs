@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using BxLib.BxAds;
 using Market;
@@ -18,6 +19,8 @@ public class StoreTests : World
    [Fact]
    public void TheStoreSavesAfterEachTransactionAndReadsItsFileBackOnAwake()
    {
+      CultureInfo locale = CultureInfo.CurrentCulture;
+      CultureInfo.CurrentCulture = new CultureInfo("de-DE");
       Store store = MakeStore();
       store.GiveCoins(500f);
       TicketSkater skater = store.FindSkaterTicket(eSkaterType.skater1);
@@ -25,14 +28,17 @@ public class StoreTests : World
       JSONNode saved = JSON.Parse(File.ReadAllText(Path.Combine(Data, "store.json")));
       Assert.Equal(1f, saved["Tickets"]["S1"]["Quantity"].AsFloat);
       store.Equip(skater);
-      string rewardDate = store.RewardDate.ToString();
+      Host.Reset();   // saved on destroy; the device's locale changes before the next start
+      CultureInfo.CurrentCulture = new CultureInfo("en-US");
+      string rewardDate = store.RewardDate.ToString(CultureInfo.InvariantCulture);
 
-      store = Restart();
+      store = MakeStore();
+      CultureInfo.CurrentCulture = locale;
       Assert.Equal(400f, store.Coins);
       Assert.True(store.FindSkaterTicket(eSkaterType.skater1).IsBought());
       Assert.True(store.IsEquipped(store.FindSkaterTicket(eSkaterType.skater1)));
       Assert.Equal(eSkaterType.skater1, store.FindSkaterTicket(eSkaterType.skater1).skaterType);
-      Assert.Equal(rewardDate, store.RewardDate.ToString());
+      Assert.Equal(rewardDate, store.RewardDate.ToString(CultureInfo.InvariantCulture));
 
       store.resetStore();
       store = Restart();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using OnePF;
 using SimpleJSON;
@@ -240,7 +241,7 @@ namespace Market
 
             ticket.Quantity -= quantity;
 
-            if (ticket.Quantity <= 0f && IsEquipped(ticket))
+            if (ticket.Quantity <= 0f && ticket.Equipped)
             {
                 Unequip(ticket);
             }
@@ -335,30 +336,38 @@ namespace Market
             if (!File.Exists(path))
                 return;
             StreamReader sr = new StreamReader(path);
-            JSONNode N = JSON.Parse(sr.ReadToEnd());
-            if (N != null && N["Key"].Value.Equals(Key))
+            try
             {
-                m_rewardDate = DateTime.Parse(N["Reward Date"].Value);
-
-                JSONNode currencies = N["Currencies"];
-                if (currencies != null)
+                JSONNode N = JSON.Parse(sr.ReadToEnd());
+                if (N != null && N["Key"].Value.Equals(Key))
                 {
-                    foreach (Currency c in m_currencies)
+                    // Saved in the invariant culture; a file saved before in the device's own culture still reads
+                    if (!DateTime.TryParse(N["Reward Date"].Value, CultureInfo.InvariantCulture, DateTimeStyles.None, out m_rewardDate))
+                        m_rewardDate = DateTime.Parse(N["Reward Date"].Value);
+
+                    JSONNode currencies = N["Currencies"];
+                    if (currencies != null)
                     {
-                        c.Parse(currencies[c.Id]);
+                        foreach (Currency c in m_currencies)
+                        {
+                            c.Parse(currencies[c.Id]);
+                        }
                     }
-                }
 
-                JSONNode tickets = N["Tickets"];
-                if (tickets != null)
-                {
-                    foreach (Ticket t in m_tickets)
+                    JSONNode tickets = N["Tickets"];
+                    if (tickets != null)
                     {
-                        t.Parse(tickets[t.Id]);
+                        foreach (Ticket t in m_tickets)
+                        {
+                            t.Parse(tickets[t.Id]);
+                        }
                     }
                 }
             }
-            sr.Close();
+            finally
+            {
+                sr.Close();
+            }
         }
 
         public void Save()
@@ -367,7 +376,7 @@ namespace Market
                 return;
             JSONClass values = new JSONClass();
             values["Key"] = Key;
-            values["Reward Date"] = m_rewardDate.ToString();
+            values["Reward Date"] = m_rewardDate.ToString(CultureInfo.InvariantCulture);
 
             JSONClass currencies = new JSONClass();
             foreach (Currency c in m_currencies)
