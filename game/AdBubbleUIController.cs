@@ -23,7 +23,7 @@ public class AdBubbleUIController : MonoBehaviour
         _initialized = true;
         _blockingCollider = new GameObject();
         _blockingCollider.transform.parent = transform;
-        _blockingCollider.transform.localPosition = Vector3.zero + Vector3.forward * 1;
+        _blockingCollider.transform.localPosition = Vector3.forward;
         _blockingCollider.layer = gameObject.layer;
         if (_is3D)
         {

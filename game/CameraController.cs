@@ -66,12 +66,12 @@ public class CameraController : MonoBehaviour {
 	  else if(_camaras[_indiceCamara].PosisionFija)
 	  {
 		 newPosition = new Vector3(_camaras[_indiceCamara].DesplazamientoX, _camaras[_indiceCamara].Altura, z-_camaras[_indiceCamara].DesplazamientoZ);
-		 newRotation = new Vector3(_camaras[_indiceCamara].AnguloX,_camaras[_indiceCamara].AnguloY,0);;
+		 newRotation = new Vector3(_camaras[_indiceCamara].AnguloX,_camaras[_indiceCamara].AnguloY,0);
 	  }
 	  else
 	  {
 		 newPosition = new Vector3(Desplazamiento+_camaras[_indiceCamara].DesplazamientoX, _camaras[_indiceCamara].Altura, z-_camaras[_indiceCamara].DesplazamientoZ);
-		 newRotation = new Vector3(_camaras[_indiceCamara].AnguloX,_camaras[_indiceCamara].AnguloY,0);;
+		 newRotation = new Vector3(_camaras[_indiceCamara].AnguloX,_camaras[_indiceCamara].AnguloY,0);
 	  }
 		
 	// Only the right-hand edge is limited. With a street width of 6, the camera's x never passes

@@ -53,9 +53,9 @@ public class CoinController : MonoBehaviour {
 				if(_imanted){
 
 					if (!_tutorial) {
-						transform.position = Vector3.MoveTowards (transform.position, ((Transform)_skater).GetComponent<Skater> ().getColliderPosition () + Vector3.up, _velocity);		
+						transform.position = Vector3.MoveTowards (transform.position, _skater.GetComponent<Skater> ().getColliderPosition () + Vector3.up, _velocity);		
 					} else {
-						transform.position = Vector3.MoveTowards (transform.position, ((Transform)_skater).GetComponent<SkaterTutorial> ().getColliderPosition () + Vector3.up, _velocity);		
+						transform.position = Vector3.MoveTowards (transform.position, _skater.GetComponent<SkaterTutorial> ().getColliderPosition () + Vector3.up, _velocity);		
 					}
 				}
 				else{
@@ -84,7 +84,7 @@ public class CoinController : MonoBehaviour {
 	void OnTriggerEnter(Collider col){
 
 		if (col.gameObject.tag == "Skater") {
-				if (((Collider)col).isTrigger) {
+				if (col.isTrigger) {
 					_collision = true;
 					Invoke("destroy", 2.0f);
 				}

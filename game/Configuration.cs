@@ -68,12 +68,12 @@ public class Configuration
    {
       // Default preset index 3. `CameraController` needs at least four presets for this default to
       // be a valid index.
-      return (int)PlayerPrefs.GetInt("Camara",(int)3);
+      return PlayerPrefs.GetInt("Camara",3);
    }
    
    public void setCamara(int pType)
    {
-      PlayerPrefs.SetInt("Camara",(int)pType);
+      PlayerPrefs.SetInt("Camara",pType);
    }
    //*************************************************    
    public void setInputSelectionShowed()

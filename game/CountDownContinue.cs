@@ -31,7 +31,7 @@ public class CountDownContinue : MonoBehaviour
 			}
 			// Once the timer passes a second it goes back to zero, so any extra time is dropped
 			// rather than carried over.
-			if ( _timer > 1.0f )
+			if ( _timer > cNumberTime )
 			{
 				_timer = 0.0f;
 				_count--;

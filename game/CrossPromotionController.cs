@@ -94,7 +94,7 @@ public class CrossPromotionController : MonoBehaviour
 
         _activeBubbles = new List<BubbleController>();
 
-        Vector3 newLocalScale = Vector3.one * _guiCamera.orthographicSize/ (5 * 1);
+        Vector3 newLocalScale = Vector3.one * _guiCamera.orthographicSize / 5;
         newLocalScale.x /= transform.lossyScale.x;
         newLocalScale.y /= transform.lossyScale.y;
         newLocalScale.z /= transform.lossyScale.z;

@@ -37,10 +37,10 @@ public class ObjectSpawner : MonoBehaviour {
 		_skater = Game.Instance.getSkater().transform;
 
 		//reinicia la posicion del spawner
-		transform.position = new Vector3 (0, 0, -_distance * 0.5f + ((Transform)_skater).GetComponent<Skater>().getMinVelocity() * 4.0f);
+		transform.position = new Vector3 (0, 0, -_distance * 0.5f + _skater.GetComponent<Skater>().getMinVelocity() * 4.0f);
 
-		_skaterMinVelocity = ((Transform)_skater).GetComponent<Skater>().getMinVelocity();
-		_skaterMaxVelocity = ((Transform)_skater).GetComponent<Skater>().getMaxVelocity();
+		_skaterMinVelocity = _skater.GetComponent<Skater>().getMinVelocity();
+		_skaterMaxVelocity = _skater.GetComponent<Skater>().getMaxVelocity();
 
 	}
 
@@ -146,17 +146,17 @@ public class ObjectSpawner : MonoBehaviour {
 	//elimina los obstaculos que estan muy adelante del jugador
 	public void deleteFrontObstacles(){
 
-		float skaterPosition = ((Transform)_skater).transform.position.z;
+		float skaterPosition = _skater.position.z;
 
 		//la velocidad del jugador al limpiar un obstaculo bajo, se usa para calcular la distancia
 		//a partir de la cual limpio la pantalla
-		float playerVelocity = ((Transform)_skater).GetComponent<Skater> ().calcVelocity (skaterPosition) * 6.0f;
+		float playerVelocity = _skater.GetComponent<Skater> ().calcVelocity (skaterPosition) * 6.0f;
 
 		//la velocidad del jugador cuando limpia un obstaculo alto, se calcula levemente inferior a la que utilizo para
 		//limpiar la pantalla para los obstaculos altos, ademas se le descuenta la velocidad de un auto, ya que
 		//si hay un auto cerca limpia inmediatamente la pantalla (dejandols a los que estan mas lejos) ya que esta
 		//alta velocidad
-		float playerVelocityWitOverCar = ((Transform)_skater).GetComponent<Skater> ().calcVelocity (skaterPosition) * 5.5f + ( - calcCarVelocity() * 2.0f);
+		float playerVelocityWitOverCar = _skater.GetComponent<Skater> ().calcVelocity (skaterPosition) * 5.5f + ( - calcCarVelocity() * 2.0f);
 
 		foreach (Transform child in GameObject.Find("Obstacles").transform) {
 			//los autos son limpiados en la posisicon donde siempre son visibles
@@ -177,7 +177,7 @@ public class ObjectSpawner : MonoBehaviour {
 	//a mas velocidad mas lejos spawneamos los obstaculos ya que no seria muy posible esquivarlos 
 	//si estan muy cerca del jugador
 	float calcDistance(){
-		return _distance + (((Transform)_skater).rigidbody.velocity.z - _skaterMinVelocity) * (_skaterMaxVelocity * 0.1f);
+		return _distance + (_skater.rigidbody.velocity.z - _skaterMinVelocity) * (_skaterMaxVelocity * 0.1f);
 	}
 
 	//calcula la velocidad del auto, en funcion de la distancia del jugador

@@ -36,7 +36,7 @@ public class PowerUpController : MonoBehaviour {
 	
 	void OnTriggerEnter(Collider col){		
 		if (col.gameObject.tag == "Skater") {
-			if (((Collider)col).isTrigger) {
+			if (col.isTrigger) {
 				_collision = true;
 				Invoke("destroy", 2.0f);
 			}

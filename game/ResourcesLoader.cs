@@ -107,7 +107,7 @@ public class ResourcesLoader : MonoBehaviour, IBXListener {
 	}
 
 	private void loadPrefab(string pName, bool pPersist){
-		GameObject loaded = (GameObject)Instantiate(Resources.Load(pName)) as GameObject;
+		GameObject loaded = (GameObject)Instantiate(Resources.Load(pName));
 		
 		if(pPersist)
 		{

@@ -68,7 +68,7 @@ public class StreetSpawner : MonoBehaviour {
 		foreach(Transform t in Cll.transform)
 		{
 			if(t.name == "Limit")
-				_lastLimit = ((Transform)t).transform;
+				_lastLimit = t;
 		}
 
 		//elimina las calles que quedaron muy por detras del jugador

@@ -71,7 +71,7 @@ public class StreetSpawnerTutorial : MonoBehaviour {
 		foreach(Transform t in Cll.transform)
 		{
 			if(t.name == "Limit")
-				_lastLimit = ((Transform)t).transform;
+				_lastLimit = t;
 		}
 		
 		//elimina las calles que quedaron muy por detras del jugador

@@ -361,7 +361,7 @@ public class Tutorial : MonoBehaviour
       {
          // Spacing is 25 / 10 = 2.5, so ten coins span from `despZ` to `despZ` + 22.5 ahead of the
          // skater.
-         Vector3 position       = new Vector3(posx, 1, _skater.position.z + despZ + (((float)length*0.5f)/pMax)* i );
+         Vector3 position       = new Vector3(posx, 1, _skater.position.z + despZ + ((length*0.5f)/pMax)* i );
          goAuxiliar             = (GameObject)Instantiate(go, position, Quaternion.identity);
          goAuxiliar.GetComponent<CoinController>().init(0.25f,true,_skater);
          goAuxiliar.transform.parent = gCoins.transform;

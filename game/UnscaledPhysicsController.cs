@@ -95,7 +95,7 @@ public class UnscaledPhysicsController : MonoBehaviour
 
                     if (!inBounds)
                     {
-                        BubbleController bubble = po. GetComponent<BubbleController>();
+                        BubbleController bubble = po.GetComponent<BubbleController>();
                         if (bubble)
                         {
                             bubble._velocity += (-po.transform.localPosition * .2f * transform.lossyScale.x);
