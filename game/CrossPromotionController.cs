@@ -274,7 +274,7 @@ public class CrossPromotionController : MonoBehaviour
         borders[0].name = "Left";
         borders[1].name = "Up";
         borders[2].name = "Right";
-        borders[3].name = "Left";
+        borders[3].name = "Down";
     }
 
     #endregion

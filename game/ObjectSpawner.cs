@@ -156,13 +156,13 @@ public class ObjectSpawner : MonoBehaviour {
 		//limpiar la pantalla para los obstaculos altos, ademas se le descuenta la velocidad de un auto, ya que
 		//si hay un auto cerca limpia inmediatamente la pantalla (dejandols a los que estan mas lejos) ya que esta
 		//alta velocidad
-		float playerVelocityWitOverCar = _skater.GetComponent<Skater> ().calcVelocity (skaterPosition) * 5.5f + ( - calcCarVelocity() * 2.0f);
+		float playerVelocityWithOverCar = _skater.GetComponent<Skater> ().calcVelocity (skaterPosition) * 5.5f + ( - calcCarVelocity() * 2.0f);
 
 		foreach (Transform child in GameObject.Find("Obstacles").transform) {
 			//los autos son limpiados en la posisicon donde siempre son visibles
 			if(child.tag == "Car")
 			{
-				if(child.position.z < (skaterPosition + playerVelocityWitOverCar))
+				if(child.position.z < (skaterPosition + playerVelocityWithOverCar))
 					Destroy(child.gameObject);
 			}
 			else

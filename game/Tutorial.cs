@@ -411,10 +411,10 @@ public class Tutorial : MonoBehaviour
    {
       // Looks up the `Objects` holder made by `spawnObjects` and removes obstacles within 10
       // units, so the respawned skater does not hit the same one again.
-      foreach (Transform osctacle in GameObject.Find("Objects").transform) 
+      foreach (Transform obstacle in GameObject.Find("Objects").transform) 
       {
-         if(Vector3.Distance(_skater.transform.position, osctacle.position)<10)
-            Destroy(osctacle.gameObject);
+         if(Vector3.Distance(_skater.transform.position, obstacle.position)<10)
+            Destroy(obstacle.gameObject);
       }
 
       _hud.showBgRespawn();
